@@ -12,7 +12,11 @@ namespace wd190xaml
 		#region Mise en page
 		protected override Size MeasureOverride(Size clTailleDispo)
 		{
-			Size clTailleFils = _clTailleMaxFils(true);
+			foreach (UIElement clFils in InternalChildren)
+			{
+				clFils.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+			}
+			Size clTailleFils = _clTailleMaxFils();
 
 			// Place pour le plus grand fils de chaque côté de l'ellipse
 			return new Size(clTailleFils.Width * 3, clTailleFils.Height * 2);
@@ -20,7 +24,7 @@ namespace wd190xaml
 
 		protected override Size ArrangeOverride(Size clTailleFinale)
 		{
-			Size	clTailleFils	= _clTailleMaxFils(false);
+			Size	clTailleFils	= _clTailleMaxFils();
 			double	dRayonX			= Math.Max(0, clTailleFinale.Width - clTailleFils.Width) / 2;
 			double	dRayonY			= Math.Max(0, clTailleFinale.Height - clTailleFils.Height) / 2;
 			int		nNbFils			= InternalChildren.Count;
@@ -47,16 +51,12 @@ namespace wd190xaml
 		#endregion
 
 		#region Méthodes privées
-		// Taille du plus grand fils, après les avoir mesurés si demandé
-		private Size _clTailleMaxFils(bool bMesure)
+		// Taille souhaitée du plus grand fils
+		private Size _clTailleMaxFils()
 		{
 			Size clTaille = new Size(0, 0);
 			foreach (UIElement clFils in InternalChildren)
 			{
-				if (bMesure)
-				{
-					clFils.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-				}
 				clTaille.Width	= Math.Max(clTaille.Width, clFils.DesiredSize.Width);
 				clTaille.Height	= Math.Max(clTaille.Height, clFils.DesiredSize.Height);
 			}
