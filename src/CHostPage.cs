@@ -79,7 +79,8 @@ namespace wd190xaml
 				}
 				else
 				{
-					clEventD.AddEventHandler(clElementXaml, new System.Windows.RoutedEventHandler(_onWPFEvent));
+					// Délégué du type de l'événement (MouseButtonEventHandler, TextChangedEventHandler...)
+					clEventD.AddEventHandler(clElementXaml, Delegate.CreateDelegate(clEventD.EventType, this, new System.Windows.RoutedEventHandler(_onWPFEvent).Method));
 				}
 
 				return true;
@@ -173,7 +174,8 @@ namespace wd190xaml
 
 			Type  clType = clElementXaml.GetType();
 
-			MethodInfo clMethodInfo	=	clType.GetMethod(sNomMethode);
+			// Choix de la surcharge selon le type des paramètres
+			MethodInfo clMethodInfo	=	clType.GetMethod(sNomMethode, (TabParametres == null) ? Type.EmptyTypes : Type.GetTypeArray(TabParametres));
 			if (clMethodInfo == null)
 			{
 				_SetLastError(nNUMERR.METHODENONTROUVE);
@@ -207,7 +209,7 @@ namespace wd190xaml
 		{
 			try
 			{
-				FrameworkElement clElement = clArgs.Source as FrameworkElement;
+				FrameworkElement clElement = clSender as FrameworkElement;
 
 				string sNomChamp = clElement.Name;
 				string sEventName = clArgs.RoutedEvent.Name;
