@@ -247,22 +247,22 @@ namespace wd190xaml
 
 		private void _SetLastError(nNUMERR nNumErr)
 		{
-			m_nLastError		= (int) nNumErr;;
+			m_nLastError		= (int) nNumErr;
 			m_sLastErrorMessage = "";
 		}
 
 		private void _SetLastError(nNUMERR nNumErr, String sMoreInfo)
 		{
-			m_nLastError		= (int) nNumErr;;
+			m_nLastError		= (int) nNumErr;
 			m_sLastErrorMessage = sMoreInfo;
 		}
 
 
-		private static void XASSERT(bool bCOndition)
+		private static void XASSERT(bool bCondition)
 		{
 		}
 
-		private static void XASSERT(bool bCOndition, String sMessage)
+		private static void XASSERT(bool bCondition, String sMessage)
 		{
 		}
 		#endregion

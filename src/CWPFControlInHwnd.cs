@@ -263,12 +263,12 @@ namespace wd190xaml
 		}
 
 		// Traitement des XASSERT()....
-		private static void XASSERT(bool bCOndition)
+		private static void XASSERT(bool bCondition)
 		{
 
 		}
 
-		private static void XASSERT(bool bCOndition, String sMessage)
+		private static void XASSERT(bool bCondition, String sMessage)
 		{
 		}
 		#endregion
