@@ -120,11 +120,11 @@ namespace wd190xaml
 				}
 				else
 				{
-					byte A = (byte) ((nRGB & 0x000000FF) >> 0);
-					byte B = (byte) ((nRGB & 0x0000FF00) >> 8);
-					byte C = (byte) ((nRGB & 0x00FF0000) >> 16);
+					byte nRouge = (byte) ((nRGB & 0x000000FF) >> 0);
+					byte nVert = (byte) ((nRGB & 0x0000FF00) >> 8);
+					byte nBleu = (byte) ((nRGB & 0x00FF0000) >> 16);
 
-					clValConverti = new SolidColorBrush(Color.FromRgb(A, B, C));
+					clValConverti = new SolidColorBrush(Color.FromRgb(nRouge, nVert, nBleu));
 				}
 			}
 			else
