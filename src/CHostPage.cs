@@ -87,8 +87,8 @@ namespace wd190xaml
 			}
 			catch (Exception e)
 			{
-				XASSERT(false, e.Message.ToString());
-				_SetLastError(nNUMERR.METHODEEXECPTION, e.Message.ToString());
+				XASSERT(false, e.Message);
+				_SetLastError(nNUMERR.METHODEEXECPTION, e.Message);
 				return false;
 			}
 		}
@@ -159,8 +159,7 @@ namespace wd190xaml
 				return "";
 			}
 
-			Object clValeur = clPropD.GetValue(clElementXaml);
-			return clValeur;
+			return clPropD.GetValue(clElementXaml);
 		}
 
 		public bool bAppelMethode(string sNomChamp, string sNomMethode, Object[] TabParametres)
@@ -195,8 +194,8 @@ namespace wd190xaml
 			}
 			catch (Exception E)
 			{
-				_SetLastError(nNUMERR.METHODEEXECPTION, E.Message.ToString());
-				XASSERT(false, E.Message.ToString());
+				_SetLastError(nNUMERR.METHODEEXECPTION, E.Message);
+				XASSERT(false, E.Message);
 				return false;
 			}
 

@@ -50,7 +50,7 @@ namespace wd190xaml
 
 			m_clHostedPage = new CHostPage(pChampOBJ);
 
-			m_clHwndSource.RootVisual = (Visual) m_clHostedPage;
+			m_clHwndSource.RootVisual = m_clHostedPage;
 
 			IntPtr hHwd = m_clHwndSource.Handle;
 			m_bCree = true;
@@ -84,9 +84,7 @@ namespace wd190xaml
 
 			try
 			{
-				Object clObjetXAMl = XamlReader.Load(clStream);
-
-				System.Windows.UIElement	clWPFObjet	= (System.Windows.UIElement) clObjetXAMl;
+				System.Windows.UIElement	clWPFObjet	= (System.Windows.UIElement) XamlReader.Load(clStream);
 
 				if (clWPFObjet == null)
 				{
@@ -96,12 +94,12 @@ namespace wd190xaml
 			}
 			catch (XamlParseException e)
 			{
-				m_czLastError = e.Message.ToString();
+				m_czLastError = e.Message;
 				return false;
 			}
 			catch (Exception e)
 			{
-				m_czLastError = e.Message.ToString();
+				m_czLastError = e.Message;
 				return false;
 			}
 
@@ -127,7 +125,7 @@ namespace wd190xaml
 			}
 			catch (Exception e)
 			{
-				m_czLastError = e.Message.ToString();
+				m_czLastError = e.Message;
 				return false;
 			}
 
@@ -195,7 +193,7 @@ namespace wd190xaml
 			}
 			catch (Exception e)
 			{
-				m_czLastError = e.Message.ToString();
+				m_czLastError = e.Message;
 				return false;
 			}
 		}
@@ -212,12 +210,11 @@ namespace wd190xaml
 
 			try
 			{
-				Object O = m_clHostedPage.GetPropriete(sNomChamp, sNomProp);
-				return O.ToString();
+				return m_clHostedPage.GetPropriete(sNomChamp, sNomProp).ToString();
 			}
 			catch (Exception e)
 			{
-				m_czLastError = e.Message.ToString();
+				m_czLastError = e.Message;
 				return null;
 			}
 		}
